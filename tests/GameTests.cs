@@ -96,4 +96,92 @@ public class GameTests
 		Play("28 Player_3_Horizontal=1", "1 Player_3_Attack=1");
 		Assert.Equal((1f, 0f), (Controller.GetTeamScore(1), Controller.GetTeamScore(2)));
 	}
+
+	[Fact]
+	public void HorizontalRunsAndTurnsAndJumpWorksTwiceButNotAThirdTimeInTheAir()
+	{
+		StartMatch();
+		Play("10 Player_1_Horizontal=1");
+		Assert.Equal(-1f, Position("Player_1").x, 0.01f);
+		Assert.Equal(1f, Player(1).transform.localScale.x);
+		Play("5 Player_1_Horizontal=-1");
+		Assert.Equal(-2f, Position("Player_1").x, 0.01f);
+		Assert.Equal(-1f, Player(1).transform.localScale.x);
+		string output = Play("1 Player_1_Jump=1", "10");
+		Assert.True(Position("Player_1").y > 0);
+		output += Play("1 Player_1_Jump=1", "5", "1 Player_1_Jump=1", "5");
+		Assert.Equal(2, Count(output, "sfx_jump"));
+		Play("150");
+		Assert.Equal(-1.25f, Position("Player_1").y, 0.01f);
+	}
+
+	[Fact]
+	public void AttackStunsAndKnocksBackAnOpponentInReachAndTheStunWearsOff()
+	{
+		StartMatch();
+		Assert.DoesNotContain("sfx_attack_sound", Play("1 Player_1_Attack=1", "1"));
+		Play("28 Player_1_Horizontal=1");
+		string output = Play("1 Player_1_Attack=1");
+		Assert.Contains("[sound] sfx_attack_sound", output);
+		Assert.Matches(@"\[sound\] sfx_damaged_grunt_[12]\n", output);
+		Assert.True(Player(2).IsStunned());
+		Assert.Equal((1f, "0"), (Controller.GetTeamScore(1), Program.Shown(ScoreDisplay1)));
+		output = Play("60");
+		Assert.Equal(("1", 1), (Program.Shown(ScoreDisplay1), Count(output, "sfx_point_click")));
+		Assert.True(Position("Player_2").x > 3.5f);
+		Assert.Matches(@"\[sound\] sfx_stun_finished_[123]\n", Play("80"));
+		Assert.False(Player(2).IsStunned());
+	}
+
+	[Fact]
+	public void GrabThrowPicksUpAStunnedOpponentAndThrowsItAfterTheCooldownHarderTheLongerItIsHeld()
+	{
+		StartMatch();
+		Play("28 Player_1_Horizontal=1", "1 Player_1_GrabThrow=1", "1");
+		Assert.False(Player(1).isHoldingObject);
+		Play("1 Player_1_Attack=1", "60", "7 Player_1_Horizontal=1", "1 Player_1_GrabThrow=1", "10 Player_1_Horizontal=1", "1");
+		Assert.Equal("Player_2", Player(1).heldObject.name);
+		Assert.Equal(Position("Player_1/HoldPoint").x, Position("Player_2").x, 0.01f);
+		Play("1 Player_1_GrabThrow=1", "1");
+		Assert.True(Player(1).isHoldingObject);
+		string output = Play("30", "20 Player_1_GrabThrow=1", "1");
+		Assert.False(Player(1).isHoldingObject || Player(2).isBeingHeld);
+		Assert.Equal(3.9f, Player(2).GetComponent<Rigidbody2D>().velocity.x, 0.01f);
+		Assert.Matches(@"\[sound\] sfx_attacker_grunt_[123]\n", output);
+	}
+
+	[Fact]
+	public void AThrownRockStunsThePlayerItHitsStopsOnThePlatformAndCanBePickedUpAgainAndABoulderKills()
+	{
+		StartMatch();
+		Play("10 Player_1_Horizontal=-1", "1 Player_1_GrabThrow=1", "30", "30 Player_1_Horizontal=1");
+		Assert.Equal("Rock", Player(1).heldObject.name);
+		string output = Play("1 Player_1_GrabThrow=1", "80");
+		Assert.True(Player(2).IsStunned());
+		Assert.Equal(2, Count(output, @"sfx_rock_smash_[123]\n"));
+		Assert.Equal((-1.5f, 0f), (Position("Rock").y, GameObject.Find("Rock").GetComponent<Rigidbody2D>().velocity.x));
+		Play((int)((Position("Rock").x - Position("Player_1").x) / 0.2f) + " Player_1_Horizontal=1", "1 Player_1_GrabThrow=1", "1");
+		Assert.Equal("Rock", Player(1).heldObject.name);
+		GameObject.Find("LavaManager").GetComponent<LavaManager>().SpawnRandomBoulder();
+		GameObject.Find("Boulder(Clone)").transform.position = new Vector3(Position("Player_2").x, 3, 0);
+		Assert.Contains("Player_2 Died", Play("60"));
+		Assert.True(Player(2).ReadyToRespawn());
+	}
+
+	[Fact]
+	public void SoundsPlayByNameWithARandomVariationAndMusicTracksSwitch()
+	{
+		var sound = GameObject.Find("SoundPlayer").GetComponent<SoundPlayer>();
+		Play(ToMenu);
+		for (int i = 0; i < 30; i++)
+			sound.PlayAudioClip("sfx_rock_smash");
+		sound.PlayAudioClip("sfx_jump");
+		sound.PlayAudioClip("music_victory");
+		string output = mOutput.ToString();
+		Assert.Equal(30, Count(output, @"\[sound\] sfx_rock_smash_[123]\n"));
+		Assert.True(new[] { 1, 2, 3 }.All(n => output.Contains("sfx_rock_smash_" + n)));
+		Assert.Contains("[sound] sfx_jump\n", output);
+		Assert.Contains("[music] music_victory", output);
+		Assert.Equal("music_victory", sound.GetComponent<AudioSource>().clip.name);
+	}
 }
