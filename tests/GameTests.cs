@@ -31,6 +31,15 @@ public class GameTests
 		return mOutput.ToString();
 	}
 
+	// Runs frames one at a time until the condition holds, for at most 10 s.
+	string Until(Func<bool> condition)
+	{
+		string output = "";
+		for (int i = 0; i < 500 && !condition(); i++)
+			output += Play("1");
+		return output;
+	}
+
 	string StartMatch() => Play(ToMenu, Confirm, "20");
 
 	static GameCharacterController Player(int number) => GameObject.Find("Player_" + number).GetComponent<GameCharacterController>();
@@ -183,5 +192,116 @@ public class GameTests
 		Assert.Contains("[sound] sfx_jump\n", output);
 		Assert.Contains("[music] music_victory", output);
 		Assert.Equal("music_victory", sound.GetComponent<AudioSource>().clip.name);
+	}
+
+	[Fact]
+	public void APlayerInTheLavaSplashesShakesTheScreenDiesAndDropsWhatItHoldsWhileARockIsDestroyedScoringNothing()
+	{
+		StartMatch();
+		string output = Play("10 Player_1_Horizontal=-1", "1 Player_1_GrabThrow=1", "15 Player_1_Horizontal=-1") + Until(() => Player(1).ReadyToRespawn());
+		Assert.Contains("[sound] sfx_volcano_rumble_short", output);
+		Assert.Matches(@"\[sound\] sfx_lava_splash_[12]\n", output);
+		Assert.True(GameObject.Find("LavaManager/LavaSplash(Clone)"));
+		Assert.NotEqual(0f, Position("GameCamera").x);
+		Assert.Equal((0f, 10f), (Position("Player_1").x, Position("Player_1").y));
+		Assert.False(Player(1).isHoldingObject || GameObject.Find("Rock").GetComponent<GrabbableItem>().isHeld);
+		Assert.Equal((0f, 5f), (Controller.GetTeamScore(1), Controller.GetTeamScore(2)));
+		Assert.True(GameObject.Find("Boulder(Clone)"));
+		output = Play("150");
+		Assert.Equal(1, Count(output, "Something fell in the lava"));
+		Assert.False(GameObject.Find("Rock") || GameObject.Find("LavaManager/LavaSplash(Clone)"));
+		Assert.Equal((0f, 5f), (Controller.GetTeamScore(1), Controller.GetTeamScore(2)));
+		Assert.Contains("Stop Screen Shake", output);
+		Assert.Equal(0f, Position("GameCamera").x);
+	}
+
+	[Fact]
+	public void DeadPlayersComeBackAtTheirTeamsPointAfterTheRespawnDelayAndNotBefore()
+	{
+		StartMatch();
+		Play("25 Player_1_Horizontal=-1", "60");
+		Assert.True(Player(1).ReadyToRespawn());
+		Play("350");
+		Assert.True(Player(1).ReadyToRespawn());
+		Assert.Contains("[sound] sfx_respawn", Play("60"));
+		Assert.False(Player(1).ReadyToRespawn());
+		Assert.Equal(-3f, Position("Player_1").x, 0.01f);
+		Assert.Equal(-1.25f, Position("Player_1").y, 0.01f);
+		Play("5 Player_1_Horizontal=1");
+		Assert.Equal(-2f, Position("Player_1").x, 0.01f);
+	}
+
+	[Fact]
+	public void TheTimerCountsDownRumblesWithTenSecondsLeftAndEndsInTheResultsWhoseButtonLeadsToAFreshMatch()
+	{
+		Controller.gameTimer = 12;
+		StartMatch();
+		Play("28 Player_1_Horizontal=1", "1 Player_1_Attack=1");
+		Assert.Equal("12", Program.Shown("TimerDisplay"));
+		string output = Play("55");
+		Assert.Contains("[sound] sfx_volcano_rumble_long", output);
+		Assert.Contains("Start Screen Shake", output);
+		Assert.Equal("10", Program.Shown("TimerDisplay"));
+		output = Until(() => Scene == "ResultsScene");
+		Assert.Contains("[music] music_death", output);
+		Assert.Equal(("1", "0"), (Program.Shown(ScoreDisplay1), Program.Shown(ScoreDisplay2)));
+		Play(Confirm);
+		Assert.Equal(("MainMenuScene", "", ""), (Scene, Program.Shown(ScoreDisplay1), Program.Shown(ScoreDisplay2)));
+		Play(Confirm, "20");
+		Assert.Equal(("GameplayScene", 0f, "0"), (Scene, Controller.GetTeamScore(1), Program.Shown(ScoreDisplay1)));
+		Assert.False(Player(2).IsStunned());
+	}
+
+	[Fact]
+	public void TheCameraFollowsATargetItIsGivenAndStopsWhenCleared()
+	{
+		StartMatch();
+		var camera = GameObject.Find("GameCamera").GetComponent<GameCamera>();
+		camera.SetTarget(null);
+		Play("50");
+		Assert.Equal((0f, 0f), (Position("GameCamera").x, Position("GameCamera").y));
+		camera.SetTarget(Player(1).transform);
+		Play("50");
+		Assert.Equal(-3f, Position("GameCamera").x, 0.05f);
+		Assert.Equal(-1.25f, Position("GameCamera").y, 0.05f);
+		camera.ClearTarget();
+		Play("20 Player_1_Horizontal=1", "50");
+		Assert.Equal(-3f, Position("GameCamera").x, 0.05f);
+	}
+
+	[Fact]
+	public void TheLavaOverlaySwaysAndPulsesAndTheBorderDetailsPulseBothRestartingWhenAMatchStarts()
+	{
+		Play(ToMenu, "100");
+		var detail = GameObject.Find("BorderPlatforms/Detail_1").GetComponent<SpriteRenderer>();
+		Assert.Equal(0.58f, detail.color.a, 0.01f);
+		StartMatch();
+		var overlay = GameObject.Find("LavaOverlay");
+		Assert.Equal(0.3f + 0.7f * 0.4f / 5, detail.color.a, 0.01f);
+		Assert.Equal(0.3f + 0.7f * 0.4f / 2, overlay.GetComponent<SpriteRenderer>().color.a, 0.01f);
+		Play("80");
+		Assert.Equal(1f, overlay.GetComponent<SpriteRenderer>().color.a, 0.01f);
+		Assert.Equal(0.05f, overlay.transform.position.x, 0.001f);
+		Play("50");
+		Assert.Equal(0.65f, overlay.GetComponent<SpriteRenderer>().color.a, 0.02f);
+		Assert.Equal(0.3f + 0.7f * 3 / 5, detail.color.a, 0.01f);
+	}
+
+	[Fact]
+	public void ScoreDisplaysCountUpOneByOneWithAClickShowAtMost999AndHideOutsideMatchesAndResults()
+	{
+		Play(ToMenu);
+		Assert.Equal("", Program.Shown(ScoreDisplay2));
+		StartMatch();
+		Play("25 Player_1_Horizontal=-1");
+		Until(() => Player(1).ReadyToRespawn());
+		Assert.Equal("0", Program.Shown(ScoreDisplay2));
+		for (int shown = 1; shown <= 5; shown++)
+		{
+			Assert.Equal(1, Count(Play("13"), "sfx_point_click"));
+			Assert.Equal(shown.ToString(), Program.Shown(ScoreDisplay2));
+		}
+		GameObject.Find(ScoreDisplay2).GetComponent<ScoreDisplay>().SetDisplayScore(1500);
+		Assert.Equal("999", Program.Shown(ScoreDisplay2));
 	}
 }
