@@ -27,8 +27,8 @@ namespace UnityEngine
 			get
 			{
 				for (Transform t = transform; t != null; t = t.parent)
-					if (t.GetComponent<Rigidbody2D>() != null)
-						return t.GetComponent<Rigidbody2D>();
+					if (t.GetComponent<Rigidbody2D>() is Rigidbody2D found)
+						return found;
 				return null;
 			}
 		}
@@ -69,7 +69,11 @@ namespace UnityEngine
 			return new Vector2(Math.Abs(d.x) - (a.size.x + b.size.x) / 2, Math.Abs(d.y) - (a.size.y + b.size.y) / 2);
 		}
 
-		internal static bool Overlap(Collider2D a, Collider2D b) => Gap(a, b).x < 0 && Gap(a, b).y < 0;
+		internal static bool Overlap(Collider2D a, Collider2D b)
+		{
+			Vector2 gap = Gap(a, b);
+			return gap.x < 0 && gap.y < 0;
+		}
 
 		internal static void Step()
 		{
