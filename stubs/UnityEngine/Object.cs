@@ -158,7 +158,11 @@ namespace UnityEngine
 		public Vector3 position
 		{
 			get => mParent == null ? localPosition : mParent.position + Mul(mParent.Scale, localPosition);
-			set => localPosition = mParent == null ? value : Mul(value - mParent.position, new Vector3(1 / mParent.Scale.x, 1 / mParent.Scale.y, 1 / mParent.Scale.z));
+			set
+			{
+				Vector3 s = mParent == null ? new Vector3(1, 1, 1) : mParent.Scale;
+				localPosition = Mul(mParent == null ? value : value - mParent.position, new Vector3(1 / s.x, 1 / s.y, 1 / s.z));
+			}
 		}
 
 		// Keeps the world position, as Unity's parent setter does.
