@@ -197,12 +197,15 @@ public class GameTests
 	[Fact]
 	public void APlayerInTheLavaSplashesShakesTheScreenDiesAndDropsWhatItHoldsWhileARockIsDestroyedScoringNothing()
 	{
-		StartMatch();
+		Play(ToMenu, Confirm);
+		GameObject.Find("GameCamera").transform.position = new Vector3(2, 0, -10);
+		Play("20");
 		string output = Play("10 Player_1_Horizontal=-1", "1 Player_1_GrabThrow=1", "15 Player_1_Horizontal=-1") + Until(() => Player(1).ReadyToRespawn());
 		Assert.Contains("[sound] sfx_volcano_rumble_short", output);
 		Assert.Matches(@"\[sound\] sfx_lava_splash_[12]\n", output);
 		Assert.True(GameObject.Find("LavaManager/LavaSplash(Clone)"));
-		Assert.NotEqual(0f, Position("GameCamera").x);
+		Assert.InRange(Position("GameCamera").x, 1.95f, 2.05f);
+		Assert.NotEqual(2f, Position("GameCamera").x);
 		Assert.Equal((0f, 10f), (Position("Player_1").x, Position("Player_1").y));
 		Assert.False(Player(1).isHoldingObject || GameObject.Find("Rock").GetComponent<GrabbableItem>().isHeld);
 		Assert.Equal((0f, 5f), (Controller.GetTeamScore(1), Controller.GetTeamScore(2)));
@@ -212,7 +215,7 @@ public class GameTests
 		Assert.False(GameObject.Find("Rock") || GameObject.Find("LavaManager/LavaSplash(Clone)"));
 		Assert.Equal((0f, 5f), (Controller.GetTeamScore(1), Controller.GetTeamScore(2)));
 		Assert.Contains("Stop Screen Shake", output);
-		Assert.Equal(0f, Position("GameCamera").x);
+		Assert.Equal(2f, Position("GameCamera").x);
 	}
 
 	[Fact]
@@ -303,5 +306,13 @@ public class GameTests
 		}
 		GameObject.Find(ScoreDisplay2).GetComponent<ScoreDisplay>().SetDisplayScore(1500);
 		Assert.Equal("999", Program.Shown(ScoreDisplay2));
+		// A death in the last seconds: the count-up goes on after the results, hidden in the menu.
+		Play("5500");
+		Until(() => Program.Shown("TimerDisplay") == "2");
+		Play("25 Player_1_Horizontal=-1");
+		Until(() => Scene == "ResultsScene");
+		Assert.Matches("^[5-9]$", Program.Shown(ScoreDisplay2));
+		Play(Confirm, "60");
+		Assert.Equal(("MainMenuScene", 10f, ""), (Scene, Controller.GetTeamScore(2), Program.Shown(ScoreDisplay2)));
 	}
 }

@@ -61,7 +61,7 @@ public class GameCamera : MonoBehaviour {
 		if (mScreenShakeIntensity > 0) {
 			float offset = Random.value * mScreenShakeIntensity * 2 - mScreenShakeIntensity;
 			Vector3 newPos = mCamera.transform.position;
-			newPos.x = offset;
+			newPos.x = mBaseCameraPosition.x + offset;
 			mCamera.transform.position = newPos;
 		}
 	}

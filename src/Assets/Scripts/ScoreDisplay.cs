@@ -98,14 +98,14 @@ public class ScoreDisplay : MonoBehaviour {
 			} 
 			else 
 			{
-				scoreDigitRenderers [currentDigitIndex].enabled = true;
+				scoreDigitRenderers [currentDigitIndex].enabled = mScoreDisplayVisible;
 			}
 			powerTen = powerTen * 10;
 		}
 		
 		if ( score == 0 ) 
 		{
-			scoreDigitRenderers [0].enabled = true;
+			scoreDigitRenderers [0].enabled = mScoreDisplayVisible;
 		}
 		
 		// determine sprites and positions of digits
