@@ -198,6 +198,7 @@ public class GameTests
 	public void APlayerInTheLavaSplashesShakesTheScreenDiesAndDropsWhatItHoldsWhileARockIsDestroyedScoringNothing()
 	{
 		Play(ToMenu, Confirm);
+		// The scene is loaded but not started: the camera's Start takes x = 2 as its base position.
 		GameObject.Find("GameCamera").transform.position = new Vector3(2, 0, -10);
 		Play("20");
 		string output = Play("10 Player_1_Horizontal=-1", "1 Player_1_GrabThrow=1", "15 Player_1_Horizontal=-1") + Until(() => Player(1).ReadyToRespawn());
