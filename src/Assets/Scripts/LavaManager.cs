@@ -80,12 +80,12 @@ public class LavaManager : MonoBehaviour {
 	}
 	
 	public void PlaySplashAnim ( Vector3 pos ) {
-		GameObject splashAnim = (GameObject) Instantiate( splashAnimPrefab );
+		GameObject splashAnim = Instantiate( splashAnimPrefab );
 		LavaSplash splash = splashAnim.GetComponent<LavaSplash>();
 		splash.ResetAnim();
 		splash.SetPosition( pos );
 		splash.PlayAnim();
-		splashAnim.gameObject.transform.parent = gameObject.transform;
+		splashAnim.transform.parent = gameObject.transform;
 		
 		mSplashAnimList.Add( splash );
 
@@ -93,7 +93,7 @@ public class LavaManager : MonoBehaviour {
 	}
 	
 	public void SpawnRandomBoulder () {
-		GameObject boulder = (GameObject) Instantiate( boulderPrefab );
+		GameObject boulder = Instantiate( boulderPrefab );
 
 		float xPos = Random.Range( -8.0f, 8.0f );
 
