@@ -138,7 +138,7 @@ public class GameCharacterController : MonoBehaviour {
 			return;
 		}
 
-		mTouchingGround = (bool)Physics2D.OverlapCircle(mGroundCheckTransform.position, mGroundCheckRadius, mGroundLayerMask);
+		mTouchingGround = Physics2D.OverlapCircle(mGroundCheckTransform.position, mGroundCheckRadius, mGroundLayerMask);
 
 		mAnimator.SetBool("TouchingGround", mTouchingGround);
 		mAnimator.SetFloat ("VerticalMovement", mRigidbody2D.velocity.y);
