@@ -138,8 +138,7 @@ public class SoundPlayer : MonoBehaviour
 
     private int GetVariationCount(string clipName)
     {
-        string key = clipName;
-        switch (key)
+        switch (clipName)
         {
             case "sfx_walk_step":
                 return 3;
