@@ -2,12 +2,12 @@ using UnityEngine;
 
 public class TargetCollider : MonoBehaviour {
 
-	public UnityEngine.Collider2D mCollider2D;
-	public UnityEngine.Collider2D mTargetCollider;
+	public Collider2D mCollider2D;
+	public Collider2D mTargetCollider;
 	
 	private GameCharacterController mCharacterController;
 	
-	public UnityEngine.Collider2D     ignoreCollider;
+	public Collider2D     ignoreCollider;
 
 
 	// Use this for initialization
